@@ -62,13 +62,13 @@ namespace ZALNENOR.AntiCheat
         }
 
         /// <summary>
-        /// Clears the mask and the key, so Value afterwards decodes to 0.
+        /// Clears the mask, the key and the decoy, so Value afterwards reads 0 without a report.
         /// </summary>
         public void Dispose()
         {
             securedValue = 0;
             randomSecret = 0;
-
+            fakeValue = 0;
         }
 
         public override string ToString()
@@ -321,6 +321,7 @@ namespace ZALNENOR.AntiCheat
         {
             securedValue = 0;
             randomSecret = 0;
+            fakeValue = 0;
         }
 
         public override string ToString()
@@ -556,6 +557,7 @@ namespace ZALNENOR.AntiCheat
         {
             securedValue = 0;
             randomSecret = 0;
+            fakeValue = 0;
         }
 
         public override string ToString()

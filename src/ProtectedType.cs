@@ -68,8 +68,8 @@ namespace ZALNENOR.AntiCheat
 		public double Value
 		{
 			// Every read compares the decoded value with fakeValue and reports a detection on
-			// mismatch. NaN never equals itself, so reading a stored NaN, e.g. the result of 0.0 /
-			// 0.0, always reports one.
+			// mismatch. double.Equals treats NaN as equal to NaN, so a stored NaN, e.g. the result
+			// of 0.0 / 0.0, reads without one.
 			get
 			{
 				// Writes the current value to the manager to work with it
@@ -80,7 +80,7 @@ namespace ZALNENOR.AntiCheat
 				// Since we are not using the cheat engine at the moment, if this code block runs, it would indicate cheat engine seaching for the fake value.
 				//
 				// Sadly this won't be able to protect against applications that hashes the code within the dll, such as Blackmagic and others.
-				if (fakeValue != manager.doubleValue)
+				if (!fakeValue.Equals(manager.doubleValue))
 				{
 					// Register a cheat !
 					FieldCheatDetector.FieldCheatDetected();
@@ -114,6 +114,7 @@ namespace ZALNENOR.AntiCheat
 			securedValue.longValue = 0;
 			manager.longValue = 0;
 			randomSecret = 0;
+			fakeValue = 0.0;
 		}
 
 		#region Overrides Functions
@@ -416,6 +417,7 @@ namespace ZALNENOR.AntiCheat
 		{
 			securedValue = 0;
 			randomSecret = 0;
+			fakeValue = false;
 		}
 
 		#region Overrides Functions

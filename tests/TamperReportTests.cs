@@ -56,6 +56,17 @@ namespace Security.Tests
                 Assert.True(new ProtectedBool(true).Value);
                 Assert.False(default(ProtectedBool).Value);
                 Assert.Equal(0.0, default(ProtectedDouble).Value);
+                Assert.True(double.IsNaN(new ProtectedDouble(0.0 / 0.0).Value));
+                Assert.Equal(5, reports);
+
+                // A disposed value reads as 0 (false) without a report.
+                var disposed = (new ProtectedUInt16(30), new ProtectedUInt32(7), new ProtectedUInt64(500), new ProtectedDouble(600.5), new ProtectedBool(true));
+                disposed.Item1.Dispose();
+                disposed.Item2.Dispose();
+                disposed.Item3.Dispose();
+                disposed.Item4.Dispose();
+                disposed.Item5.Dispose();
+                Assert.Equal("0 0 0 0 False", $"{disposed.Item1} {disposed.Item2} {disposed.Item3} {disposed.Item4} {disposed.Item5}");
                 Assert.Equal(5, reports);
             }
             finally
