@@ -154,7 +154,7 @@ namespace ZALNENOR.AntiCheat
 
         public static bool operator !=(ProtectedUInt16 v1, ProtectedUInt16 v2)
         {
-            return (v1.Value == v2.Value) == false;
+            return v1.Value != v2.Value;
         }
 
         /// <summary>
@@ -401,7 +401,7 @@ namespace ZALNENOR.AntiCheat
 
         public static bool operator !=(ProtectedUInt32 v1, ProtectedUInt32 v2)
         {
-            return (v1.Value == v2.Value) == false;
+            return v1.Value != v2.Value;
         }
 
         public static bool operator ==(uint v1, ProtectedUInt32 v2)
@@ -637,7 +637,7 @@ namespace ZALNENOR.AntiCheat
 
         public static bool operator !=(ProtectedUInt64 v1, ProtectedUInt64 v2)
         {
-            return (v1.Value == v2.Value) == false;
+            return v1.Value != v2.Value;
         }
 
         public static bool operator ==(ulong v1, ProtectedUInt64 v2)

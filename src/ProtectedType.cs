@@ -366,7 +366,7 @@ namespace ZALNENOR.AntiCheat
 			randomSecret = random.Next(0, int.MaxValue);
 
 			// Encrypts the ciphertext
-			byte enterValue = ((_Value == true) ? (byte)1 : (byte)0);
+			byte enterValue = _Value ? (byte)1 : (byte)0;
 			// The byte cast keeps only the low 8 bits of the secret. With randomSecret 0x12A7,
 			// true stores 1 ^ 0xA7 = 0xA6; decoding gives 0xA6 ^ 0x12A7 = 0x1201, which casts back
 			// to 0x01.
@@ -383,7 +383,7 @@ namespace ZALNENOR.AntiCheat
 			get
 			{
 				// Decrypts, and writes the result to a temporary variable
-				bool returnValue = ((byte)(securedValue ^ randomSecret) == 1) ? true : false;
+				bool returnValue = (byte)(securedValue ^ randomSecret) == 1;
 
 				// If software hackers have applied a search for the value, they will most easily find the dummy value created.
 				// They are now able to "detect", when we use the fakeValue.
@@ -401,7 +401,7 @@ namespace ZALNENOR.AntiCheat
 			set
 			{
 				// Encrypts the new value into securedValue
-				byte enterValue = ((value == true) ? (byte)1 : (byte)0);
+				byte enterValue = value ? (byte)1 : (byte)0;
 				securedValue = (byte)(enterValue ^ randomSecret);
 
 				// Update fakeValue
