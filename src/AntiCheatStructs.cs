@@ -506,7 +506,7 @@ namespace ZALNENOR.AntiCheat
     }
 
     /// <summary>
-    /// Obscured UInt64 value. Safer equivalent for UInt64.
+    /// Protected UInt64 value. Safer equivalent for UInt64.
     /// Use instead of: UInt64
     /// </summary>
     public struct ProtectedUInt64 : IDisposable

@@ -15,7 +15,7 @@ namespace ZALNENOR.AntiCheat
 
 		/// <remarks>
 		/// Sadly, it is not possible to override the assignment operator, which means the user can still change the "read only" variables from outside, ex:
-		/// dobule v1 = new ProtectedDouble();
+		/// double v1 = new ProtectedDouble();
 		/// v1 = 10; // This is working not as intended
 		/// </remarks>
 
@@ -244,7 +244,7 @@ namespace ZALNENOR.AntiCheat
 
 		#endregion Overrides Functions
 
-		#region Conparison Operators
+		#region Comparison Operators
 
 		public static bool operator <(ProtectedDouble v1, ProtectedDouble v2)
 		{
@@ -306,7 +306,7 @@ namespace ZALNENOR.AntiCheat
 			return v1.Value >= v2;
 		}
 
-		#endregion Conparison Operators
+		#endregion Comparison Operators
 
 		/// <summary>
 		/// One Random shared by every ProtectedDouble; each constructor call draws the next number
